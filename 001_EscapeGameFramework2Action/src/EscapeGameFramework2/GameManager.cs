@@ -384,7 +384,7 @@ namespace EscapeGameFrameWork2
                 var path = Path.Combine(FileSystem.Current.AppDataDirectory, filePath);
                 if (!File.Exists(path))
                 {
-                    DataLoadFailed?.Invoke(this, new GameDataEventArgs(GameDataEventArgs.OpeResult.FILE_NO_EXISTS));
+                    DataLoadFailed?.Invoke(this, new GameDataEventArgs(GameDataEventArgs.OpeResult.NotExist));
                     return;
                 }
 

@@ -1,6 +1,5 @@
 namespace EscapeGameFrameWork2.Action.Executor
 {
-    using EscapeGameFramework2.Action.Executor;
 
     /// <summary>
     /// エンティティ・ベースステータス交換実行アクション基本クラス

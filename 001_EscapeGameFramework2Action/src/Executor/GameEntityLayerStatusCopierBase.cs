@@ -2,7 +2,7 @@ using EscapeGameFrameWork2.Action.Executor;
 using EscapeGameFrameWork2.Entity;
 using System;
 
-namespace EscapeGameFramework2.Action.Executor
+namespace EscapeGameFrameWork2.Action.Executor
 {
     /// <summary>
     /// ゲームに登録してある全レイヤのエンティティのステータスの値をコピーするゲーム実行クラスの元ネタ。

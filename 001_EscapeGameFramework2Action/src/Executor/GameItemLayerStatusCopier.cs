@@ -1,7 +1,6 @@
 namespace EscapeGameFrameWork2.Action.Executor
 {
     using EscapeGameFrameWork2.Entity;
-    using EscapeGameFramework2.Action.Executor;
     using System.Linq;
 
     /// <summary>

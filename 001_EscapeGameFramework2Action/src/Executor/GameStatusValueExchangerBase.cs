@@ -2,7 +2,7 @@ using EscapeGameFrameWork2.Action.Executor;
 using EscapeGameFrameWork2.Entity;
 using System;
 
-namespace EscapeGameFramework2.Action.Executor
+namespace EscapeGameFrameWork2.Action.Executor
 {
     /// <summary>
     /// 指定した2つのエンティティのステータスの値を入れ替えるゲーム実行クラスの元ネタ。

@@ -1,0 +1,11 @@
+using System;
+
+namespace EscapeGameFrameWork2.Event
+{
+    /// <summary>
+    /// ゲーム終了イベント引数
+    /// </summary>
+    public class GameEndEventArgs : EventArgs
+    {
+    }
+}

@@ -1,0 +1,15 @@
+namespace EscapeGameFrameWork2.Event
+{
+    /// <summary>
+    /// タッチ操作種別
+    /// </summary>
+    public enum GameTouchActionType
+    {
+        Entered,
+        Pressed,
+        Moved,
+        Released,
+        Cancelled,
+        Exited
+    }
+}
