@@ -1,4 +1,3 @@
-using EscapeGameFrameWork2.Savedata;
 using NorleTor.ViewModels;
 
 namespace NorleTor.Models

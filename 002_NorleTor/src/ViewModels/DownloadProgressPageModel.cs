@@ -46,7 +46,7 @@ namespace NorleTor.ViewModels
       this.ope.IsDownloadProgress = true;
     }
 
-    private static readonly string DOWNLOAD_URL_PREFIX = @"https://downloads.example/contents/";
+    private static readonly string DOWNLOAD_URL_PREFIX = System.Environment.GetEnvironmentVariable("NORLETOR_DOWNLOAD_URL_PREFIX") ?? @"https://downloads.example/contents/";
 
     private ScenarioEntryModel model;
 

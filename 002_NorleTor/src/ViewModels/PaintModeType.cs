@@ -1,5 +1,4 @@
 using Microsoft.Extensions.Logging;
-using GameScenarios;
 
 namespace NorleTor.ViewModels
 {

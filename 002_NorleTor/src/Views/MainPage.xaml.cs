@@ -296,10 +296,10 @@ namespace NorleTor.Views
                 }
                 else if (string.Equals(result, AppResources.StartActionAutoSavePointButtonLabel))
                 {
-                    gameMgr.LoadPlayingData(model.AutoDataFilePath);
+                    gameMgr.LoadPlayingData(model.AutoDataFilePath, null);
                 }
                 else if (string.Equals(result, AppResources.StartActionManualSavePointButtonLabel)) {
-                    gameMgr.LoadPlayingData(model.DataFilePath);
+                    gameMgr.LoadPlayingData(model.DataFilePath, null);
                 }
                 AdViewForMainPage.IsVisible = true;
             };
@@ -1167,11 +1167,11 @@ namespace NorleTor.Views
                     model.RequestFlag = RequestType.None;
                     break;
                 case RequestType.Load:
-                    gameMgr.LoadPlayingData(model.DataFilePath);
+                    gameMgr.LoadPlayingData(model.DataFilePath, null);
                     model.RequestFlag = RequestType.None;
                     break;
                 case RequestType.LoadFromAuto:
-                    gameMgr.LoadPlayingData(model.AutoDataFilePath);
+                    gameMgr.LoadPlayingData(model.AutoDataFilePath, null);
                     model.RequestFlag = RequestType.None;
                     break;
                 case RequestType.Save:

@@ -2,7 +2,6 @@ namespace NorleTor.Views.Controls
 {
     using Plugin.MauiMTAdmob;
     using Plugin.MauiMTAdmob.Controls;
-    using Plugin.MauiMTAdmob.Extra;
 
     public class AdvertisingView : MTAdView
     {
