@@ -1,23 +1,16 @@
-using System;
-
 namespace EscapeGameFrameWork2.Event
 {
     /// <summary>
     /// アクティブエンティティ更新イベント引数
     /// </summary>
-    public class GameActiveEntityUpdateEventArgs : EventArgs
+    public class GameActiveEntityUpdateEventArgs : GameNameEventArgs
     {
-        /// <summary>
-        /// エンティティ名
-        /// </summary>
-        public string Name { get; private set; }
         /// <summary>
         /// ロケーションかどうか
         /// </summary>
         public bool IsLocation { get; private set; }
-        public GameActiveEntityUpdateEventArgs(string name, bool isLocation)
+        public GameActiveEntityUpdateEventArgs(string name, bool isLocation) : base(name)
         {
-            this.Name = name;
             this.IsLocation = isLocation;
         }
     }

@@ -1,23 +1,16 @@
-using System;
-
 namespace EscapeGameFrameWork2.Event
 {
     /// <summary>
     /// アイテム取得イベント引数
     /// </summary>
-    public class GameItemAcquireEventArgs : EventArgs
+    public class GameItemAcquireEventArgs : GameNameEventArgs
     {
-        /// <summary>
-        /// アイテム名
-        /// </summary>
-        public string Name { get; private set; }
         /// <summary>
         /// 取得済みかどうか
         /// </summary>
         public bool IsAcquired { get; private set; }
-        public GameItemAcquireEventArgs(string name, bool isAcquired)
+        public GameItemAcquireEventArgs(string name, bool isAcquired) : base(name)
         {
-            this.Name = name;
             this.IsAcquired = isAcquired;
         }
     }

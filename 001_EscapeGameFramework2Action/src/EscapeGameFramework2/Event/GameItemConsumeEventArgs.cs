@@ -1,23 +1,16 @@
-using System;
-
 namespace EscapeGameFrameWork2.Event
 {
     /// <summary>
     /// アイテム消費イベント引数
     /// </summary>
-    public class GameItemConsumeEventArgs : EventArgs
+    public class GameItemConsumeEventArgs : GameNameEventArgs
     {
-        /// <summary>
-        /// アイテム名
-        /// </summary>
-        public string Name { get; private set; }
         /// <summary>
         /// 残り消費回数
         /// </summary>
         public int Count { get; private set; }
-        public GameItemConsumeEventArgs(string name, int count)
+        public GameItemConsumeEventArgs(string name, int count) : base(name)
         {
-            this.Name = name;
             this.Count = count;
         }
     }

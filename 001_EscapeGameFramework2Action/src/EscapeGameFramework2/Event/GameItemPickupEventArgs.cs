@@ -1,19 +1,12 @@
-using System;
-
 namespace EscapeGameFrameWork2.Event
 {
     /// <summary>
-    /// アイテムピックアップイベント引数
+    /// アイテムピックアップイベント引数（Name はアイテム名、ピックアップ終了は null）
     /// </summary>
-    public class GameItemPickupEventArgs : EventArgs
+    public class GameItemPickupEventArgs : GameNameEventArgs
     {
-        /// <summary>
-        /// アイテム名（ピックアップ終了は null）
-        /// </summary>
-        public string Name { get; private set; }
-        public GameItemPickupEventArgs(string name)
+        public GameItemPickupEventArgs(string name) : base(name)
         {
-            this.Name = name;
         }
     }
 }

@@ -1,19 +1,12 @@
-using System;
-
 namespace EscapeGameFrameWork2.Event
 {
     /// <summary>
-    /// アイテム選択イベント引数
+    /// アイテム選択イベント引数（Name はアイテム名、未選択は null）
     /// </summary>
-    public class GameItemSelectEventArgs : EventArgs
+    public class GameItemSelectEventArgs : GameNameEventArgs
     {
-        /// <summary>
-        /// アイテム名（未選択は null）
-        /// </summary>
-        public string Name { get; private set; }
-        public GameItemSelectEventArgs(string name)
+        public GameItemSelectEventArgs(string name) : base(name)
         {
-            this.Name = name;
         }
     }
 }

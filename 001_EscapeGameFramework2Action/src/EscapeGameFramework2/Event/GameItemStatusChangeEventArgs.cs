@@ -1,19 +1,12 @@
-using System;
-
 namespace EscapeGameFrameWork2.Event
 {
     /// <summary>
-    /// アイテムステータス変更イベント引数
+    /// アイテムステータス変更イベント引数（Name はアイテム名）
     /// </summary>
-    public class GameItemStatusChangeEventArgs : EventArgs
+    public class GameItemStatusChangeEventArgs : GameNameEventArgs
     {
-        /// <summary>
-        /// アイテム名
-        /// </summary>
-        public string Name { get; private set; }
-        public GameItemStatusChangeEventArgs(string name)
+        public GameItemStatusChangeEventArgs(string name) : base(name)
         {
-            this.Name = name;
         }
     }
 }

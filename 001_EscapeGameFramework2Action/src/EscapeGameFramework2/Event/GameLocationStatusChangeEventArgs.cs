@@ -1,19 +1,12 @@
-using System;
-
 namespace EscapeGameFrameWork2.Event
 {
     /// <summary>
-    /// ロケーションステータス変更イベント引数
+    /// ロケーションステータス変更イベント引数（Name はロケーション名）
     /// </summary>
-    public class GameLocationStatusChangeEventArgs : EventArgs
+    public class GameLocationStatusChangeEventArgs : GameNameEventArgs
     {
-        /// <summary>
-        /// ロケーション名
-        /// </summary>
-        public string Name { get; private set; }
-        public GameLocationStatusChangeEventArgs(string name)
+        public GameLocationStatusChangeEventArgs(string name) : base(name)
         {
-            this.Name = name;
         }
     }
 }

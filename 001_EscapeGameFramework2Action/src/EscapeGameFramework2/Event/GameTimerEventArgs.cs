@@ -1,19 +1,12 @@
-using System;
-
 namespace EscapeGameFrameWork2.Event
 {
     /// <summary>
-    /// タイマーイベント引数
+    /// タイマーイベント引数（Name はタイマー名）
     /// </summary>
-    public class GameTimerEventArgs : EventArgs
+    public class GameTimerEventArgs : GameNameEventArgs
     {
-        /// <summary>
-        /// タイマー名
-        /// </summary>
-        public string Name { get; private set; }
-        public GameTimerEventArgs(string name)
+        public GameTimerEventArgs(string name) : base(name)
         {
-            this.Name = name;
         }
     }
 }
