@@ -112,6 +112,7 @@ namespace NorleTor.Helpler
                                 {
                                     fileCompleted++;
                                 }),
+                                FileFailure = new FileFailureHandler((object s, ScanFailureEventArgs e) => throw e.Exception),
                                 ProgressInterval = TimeSpan.FromMilliseconds(500)
                             });
                             fastZip.Password = entryToDownload.ZipPassword;

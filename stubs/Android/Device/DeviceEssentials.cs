@@ -1,4 +1,5 @@
-// Android 上の MAUI Essentials のうちアプリが使う端末情報（DeviceInfo・DeviceDisplay・MainThread）の代わり。
+// Android 上の MAUI Essentials のうちアプリが使う端末情報（DeviceInfo・DeviceDisplay・MainThread）と、
+// MAUI の Android 層が DependencyService に入れる名前付きフォントサイズ（Device.GetNamedSize）の代わり。
 // plain net10.0 の MAUI はこれらに公開の設定口を持たないため、プラットフォームと同じ内部の
 // DeviceInfo.SetCurrent・DeviceDisplay.SetCurrent・MainThread.SetCustomImplementation を使って登録する。
 namespace Android.Device
@@ -23,6 +24,30 @@ namespace Android.Device
                 new Func<bool>(() => UiThread.IsCurrent),
                 new Action<Action>(action => UiThread.Dispatcher.Dispatch(action)),
             });
+            DependencyService.Register<Microsoft.Maui.Controls.Internals.IFontNamedSizeService, AndroidFontNamedSizes>();
+        }
+
+        /// <summary>
+        /// この端末の名前付きフォントサイズ（Android のマテリアルデザインの文字の大きさ、単位 sp）
+        /// </summary>
+        private sealed class AndroidFontNamedSizes : Microsoft.Maui.Controls.Internals.IFontNamedSizeService
+        {
+            public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes)
+            {
+                switch (size)
+                {
+                    case NamedSize.Micro: return 10;
+                    case NamedSize.Small: return 14;
+                    case NamedSize.Medium: return 17;
+                    case NamedSize.Large: return 22;
+                    case NamedSize.Body: return 16;
+                    case NamedSize.Caption: return 12;
+                    case NamedSize.Header: return 96;
+                    case NamedSize.Title: return 24;
+                    case NamedSize.Subtitle: return 16;
+                    default: return 14;
+                }
+            }
         }
 
         /// <summary>
