@@ -149,6 +149,7 @@ namespace NorleTor.Tests
             Assert.Equal(2, model.HintDataList.Count);
             Assert.Same(GameAudioPlayer.GetInstance(), model.AudioResource);
             Assert.Equal(12, reports.Count);
+            Assert.Equal(new[] { 0.2, 0.4 }, reports.Take(2));
             Assert.Equal(reports.OrderBy(r => r), reports);
             Assert.Equal(1.0, reports.Last());
         }

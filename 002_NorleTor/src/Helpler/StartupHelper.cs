@@ -49,7 +49,7 @@ namespace NorleTor.Helpler
                     if (progessReporter != null)
                     {
                         //1.シナリオファイルの取得完了
-                        var progress = new StartupPrepareProgress(termPercentList, 0, 0, 0);
+                        var progress = new StartupPrepareProgress(termPercentList, 1, 0, 0);
                         progessReporter.Report(progress);
                     }
 
@@ -68,7 +68,7 @@ namespace NorleTor.Helpler
                     if (progessReporter != null)
                     {
                         //2.ヘルプテキストファイルの取得完了
-                        var progress = new StartupPrepareProgress(termPercentList, 1, 0, 0);
+                        var progress = new StartupPrepareProgress(termPercentList, 2, 0, 0);
                         progessReporter.Report(progress);
                     }
 
