@@ -95,6 +95,14 @@ namespace Android.Device
         }
 
         /// <summary>
+        /// 画面を消す（端末の電源を切る時：開いているダイアログはボタンを押さずに消し、開いたアドレスの記録も消す）
+        /// </summary>
+        public static void Clear()
+        {
+            lock (gate) { dialogs.Clear(); openedUrls.Clear(); }
+        }
+
+        /// <summary>
         /// ダイアログを閉じる
         /// </summary>
         internal static void Close(DeviceDialog dialog)
