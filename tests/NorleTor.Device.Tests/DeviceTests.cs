@@ -55,8 +55,8 @@ namespace NorleTor.Device.Tests
             Assert.Contains("appeared: DownloadProgressPage", download);
             Line(download, "progress: DownloadingProgress 1");
             Assert.Contains("file written: 001/GameScenario.xml", download);
-            Line(download, "~ Button PlayButton \"はじめる\"");
             phone.Do("answer OK");
+            Line(phone.Do("show"), "Button PlayButton \"はじめる\"");
 
             // one hint left: counted, then refilled after the ad (which fails to load on the device)
             File.WriteAllText(Path.Combine(phone.Files, "RefH_001.dat"), "<HintRefferDataModel><ReferableCount>1</ReferableCount><NameList /></HintRefferDataModel>");
