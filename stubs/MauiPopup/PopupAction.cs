@@ -1,6 +1,5 @@
 // Stands in for MauiPopup's PopupAction: shows a BasePopupPage modally on the current window and
-// completes with the value given to ClosePopup. Open popups are also listed here (OpenPopups) so the
-// stand-in device can show them and pick items in them.
+// completes with the value given to ClosePopup.
 using MauiPopup.Views;
 
 namespace MauiPopup
@@ -14,14 +13,6 @@ namespace MauiPopup
         /// 開いているポップアップ (開いた順)
         /// </summary>
         private static readonly List<OpenPopup> openPopups = new List<OpenPopup>();
-
-        /// <summary>
-        /// 開いているポップアップ (開いた順、最後が最前面)
-        /// </summary>
-        public static IReadOnlyList<BasePopupPage> OpenPopups
-        {
-            get { lock (openPopups) { return openPopups.Select(p => p.Page).ToArray(); } }
-        }
 
         /// <summary>
         /// ポップアップを表示し、閉じられるまで待つ

@@ -18,16 +18,6 @@ namespace Plugin.MauiMTAdmob
     public class MauiMTAdmobService
     {
         /// <summary>
-        /// 読み込み要求された広告ユニットID
-        /// </summary>
-        private readonly List<string> loadRequests = new List<string>();
-
-        /// <summary>
-        /// 表示要求の回数
-        /// </summary>
-        private int showRequestCount = 0;
-
-        /// <summary>
         /// 読み込み完了 (ここでは起きない)
         /// </summary>
         public event EventHandler OnInterstitialLoaded;
@@ -48,28 +38,11 @@ namespace Plugin.MauiMTAdmob
         public event EventHandler OnInterstitialClosed;
 
         /// <summary>
-        /// 読み込み要求された広告ユニットID (古い順)
-        /// </summary>
-        public IReadOnlyList<string> LoadRequests
-        {
-            get { lock (loadRequests) { return loadRequests.ToArray(); } }
-        }
-
-        /// <summary>
-        /// 表示要求の回数
-        /// </summary>
-        public int ShowRequestCount => showRequestCount;
-
-        /// <summary>
         /// 読み込み (呼び出しから戻った後で OnInterstitialFailedToLoad を起こす)
         /// </summary>
         /// <param name="adUnitId">広告ユニットID</param>
         public void LoadInterstitial(string adUnitId)
         {
-            lock (loadRequests)
-            {
-                loadRequests.Add(adUnitId);
-            }
             Post(() => OnInterstitialFailedToLoad?.Invoke(this, EventArgs.Empty));
         }
 
@@ -78,7 +51,6 @@ namespace Plugin.MauiMTAdmob
         /// </summary>
         public void ShowInterstitial()
         {
-            Interlocked.Increment(ref showRequestCount);
             Post(() => OnInterstitialFailedToShow?.Invoke(this, EventArgs.Empty));
         }
 

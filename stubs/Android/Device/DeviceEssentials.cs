@@ -81,10 +81,11 @@ namespace Android.Device
 
             public DisplayInfo MainDisplayInfo => DeviceScreen.MainDisplayInfo;
 
+            /// <summary>この端末のディスプレイは変わらないので、起きない</summary>
             public event EventHandler<DisplayInfoChangedEventArgs> MainDisplayInfoChanged
             {
-                add { DeviceScreen.MainDisplayInfoChanged += value; }
-                remove { DeviceScreen.MainDisplayInfoChanged -= value; }
+                add { }
+                remove { }
             }
         }
     }

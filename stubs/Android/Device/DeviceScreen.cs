@@ -10,22 +10,6 @@ namespace Android.Device
         private static readonly object gate = new object();
         private static readonly List<DeviceDialog> dialogs = new List<DeviceDialog>();
         private static readonly List<string> openedUrls = new List<string>();
-        private static DisplayInfo mainDisplayInfo = new DisplayInfo(2340, 1080, 2.75, DisplayOrientation.Landscape, DisplayRotation.Rotation90, 60);
-
-        /// <summary>
-        /// ダイアログが開いた（開いたスレッドで通知）
-        /// </summary>
-        public static event EventHandler<DeviceDialog> DialogOpened;
-
-        /// <summary>
-        /// ブラウザでページが開いた（開いたスレッドで通知）
-        /// </summary>
-        public static event EventHandler<string> UrlOpened;
-
-        /// <summary>
-        /// ディスプレイの情報が変わった
-        /// </summary>
-        public static event EventHandler<DisplayInfoChangedEventArgs> MainDisplayInfoChanged;
 
         /// <summary>
         /// 開いているダイアログ（古い順、最後が最前面）
@@ -52,17 +36,9 @@ namespace Android.Device
         }
 
         /// <summary>
-        /// ディスプレイの情報（既定は横向きのスマートフォン 2340×1080 px、密度 2.75）
+        /// ディスプレイの情報（横向きのスマートフォン 2340×1080 px、密度 2.75）
         /// </summary>
-        public static DisplayInfo MainDisplayInfo
-        {
-            get { return mainDisplayInfo; }
-            set
-            {
-                mainDisplayInfo = value;
-                MainDisplayInfoChanged?.Invoke(null, new DisplayInfoChangedEventArgs(value));
-            }
-        }
+        public static DisplayInfo MainDisplayInfo { get; } = new DisplayInfo(2340, 1080, 2.75, DisplayOrientation.Landscape, DisplayRotation.Rotation90, 60);
 
         /// <summary>
         /// ダイアログを開く（null のボタンは出さない）
@@ -71,7 +47,6 @@ namespace Android.Device
         {
             var dialog = new DeviceDialog(title, message, buttons.Where(b => b != null).ToArray());
             lock (gate) { dialogs.Add(dialog); }
-            DialogOpened?.Invoke(null, dialog);
             return dialog;
         }
 
@@ -91,7 +66,6 @@ namespace Android.Device
         public static void OpenUrl(string url)
         {
             lock (gate) { openedUrls.Add(url); }
-            UrlOpened?.Invoke(null, url);
         }
 
         /// <summary>

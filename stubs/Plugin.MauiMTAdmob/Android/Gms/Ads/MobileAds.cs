@@ -9,17 +9,11 @@ namespace Android.Gms.Ads
     public static class MobileAds
     {
         /// <summary>
-        /// 初期化済みか
-        /// </summary>
-        public static bool IsInitialized { get; private set; }
-
-        /// <summary>
-        /// 初期化
+        /// 初期化 (広告網が無いので、することはない)
         /// </summary>
         /// <param name="context">アプリの Context</param>
         public static void Initialize(Context context)
         {
-            IsInitialized = true;
         }
     }
 }
