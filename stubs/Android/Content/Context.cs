@@ -26,7 +26,11 @@ namespace Android.Content
         /// </summary>
         public virtual PackageManager PackageManager
         {
-            get { return new PackageManager(PackageName, (string)manifest().Attribute(ANDROID + "versionName")); }
+            get
+            {
+                XElement root = manifest();
+                return new PackageManager((string)root.Attribute("package"), (string)root.Attribute(ANDROID + "versionName"));
+            }
         }
 
         /// <summary>
