@@ -224,13 +224,21 @@ namespace NorleTor.Device
         /// </summary>
         private string onScreen(Func<string> action)
         {
-            if (inBackground) { throw new DeviceException("the app is in the background (resume first)"); }
-            if (DeviceScreen.CurrentDialog != null) { throw new DeviceException("a dialog is open (answer it first): " + DeviceScreen.CurrentDialog); }
+            checkScreen();
             return UiThread.Invoke(() =>
             {
                 ScreenReader.Prepare(window);
                 return action();
             });
+        }
+
+        /// <summary>
+        /// 画面を操作できるか（裏に回っている時・ダイアログが開いている時はできない）
+        /// </summary>
+        private void checkScreen()
+        {
+            if (inBackground) { throw new DeviceException("the app is in the background (resume first)"); }
+            if (DeviceScreen.CurrentDialog != null) { throw new DeviceException("a dialog is open (answer it first): " + DeviceScreen.CurrentDialog); }
         }
 
         /// <summary>最前面の層</summary>
@@ -403,8 +411,7 @@ namespace NorleTor.Device
 
         private string back()
         {
-            if (inBackground) { throw new DeviceException("the app is in the background (resume first)"); }
-            if (DeviceScreen.CurrentDialog != null) { throw new DeviceException("a dialog is open (answer it first): " + DeviceScreen.CurrentDialog); }
+            checkScreen();
             activity.OnBackPressed();
             return "pressed back";
         }

@@ -14,12 +14,18 @@ namespace NorleTor.Device.Tests
             Assert.Contains(line, output.Split('\n').Select(l => l.Trim()));
         }
 
-        /// <summary>Starts scenario NO from the launch page and answers the start sheet with a new game.</summary>
-        private static string NewGame(Phone phone, string no)
+        /// <summary>Picks scenario NO on the launch page and plays it until the game page appears.</summary>
+        private static string Open(Phone phone, string no)
         {
             phone.Do("tap lblDropDown");
             phone.Do("pick " + no);
-            string startup = phone.Do("tap PlayButton", "appeared: MainPage");
+            return phone.Do("tap PlayButton", "appeared: MainPage");
+        }
+
+        /// <summary>Starts scenario NO from the launch page and answers the start sheet with a new game.</summary>
+        private static string NewGame(Phone phone, string no)
+        {
+            string startup = Open(phone, no);
             phone.Do("touch MainView 512 288");
             return startup + "\n" + phone.Do("answer 最初からスタートする");
         }
@@ -94,9 +100,7 @@ namespace NorleTor.Device.Tests
         public void Play_000_from_start_to_the_review_request()
         {
             using var phone = new Phone();
-            phone.Do("tap lblDropDown");
-            phone.Do("pick 000");
-            string startup = phone.Do("tap PlayButton", "appeared: MainPage");
+            string startup = Open(phone, "000");
             Assert.Contains("appeared: StartupProgressPage", startup);
             Line(startup, "progress: StartupProgressBar 1");
             Assert.Contains("dialog: \"スタート方法をえらんでください\" buttons: [1] 最初からスタートする / [2] いいえ", phone.Do("touch MainView 512 288"));
@@ -188,9 +192,7 @@ namespace NorleTor.Device.Tests
             Line(launchMenu, "+ Switch SeMuteSwitch on");
             Line(launchMenu, "+ Stepper DoubleTapTimeoutStepper value=300 (50..500 step 50)");
             phone.Do("back");
-            phone.Do("tap lblDropDown");
-            phone.Do("pick 000");
-            phone.Do("tap PlayButton", "appeared: MainPage");
+            Open(phone, "000");
             Assert.Contains("buttons: [1] 最初からスタートする / [2] 数マス先からスタートする / [3] 前に記録したセーブデータからスタートする / [4] いいえ", phone.Do("touch MainView 512 288"));
         }
 
