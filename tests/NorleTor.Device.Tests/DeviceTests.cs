@@ -35,21 +35,24 @@ namespace NorleTor.Device.Tests
         {
             using var phone = new Phone();
             Line(phone.Device.StartupText, "Label lblDropDown \"001　　 　\"");
+            Line(phone.Device.StartupText, "Button NoteButton \"メモ用紙\" [hidden] [disabled]");
 
-            Line(phone.Do("tap NoteButton"), "+ Label MainTitleLabel \"001と記録されたセーブデータ用のメモ（0/100）\"");
+            phone.Do("tap lblDropDown");
+            Line(phone.Do("pick 000"), "~ Button NoteButton \"メモ用紙\"");
+            Line(phone.Do("tap NoteButton"), "+ Label MainTitleLabel \"000と記録されたセーブデータ用のメモ（0/100）\"");
             phone.Do("tap lblDropDown");
             Line(phone.Do("pick 🚩"), "~ Label lblDropDown \"🚩\"");
-            Line(phone.Do("type TextEntry hello"), "~ Label MainTitleLabel \"001と記録されたセーブデータ用のメモ（5/100）\"");
+            Line(phone.Do("type TextEntry hello"), "~ Label MainTitleLabel \"000と記録されたセーブデータ用のメモ（5/100）\"");
             string saved = phone.Do("tap CompleteButton");
-            Line(saved, "+ Label lblDropDown \"001　🚩 💬\"");
+            Line(saved, "+ Label lblDropDown \"000　🚩 💬\"");
             Line(saved, "+ Label MainViewMessage \"hello\"");
             Assert.Contains("<Mark>🚩</Mark>", phone.Read("Note.dat"));
 
             phone.Restart();
-            Line(phone.Device.StartupText, "Label MainViewMessage \"hello\"");
             string list = phone.Do("tap lblDropDown");
-            Line(list, "+ item 1: \"001　🚩 💬\"");
-            Line(list, "+ item 2: \"000　　 　\"");
+            Line(list, "+ item 1: \"001　　 　\"");
+            Line(list, "+ item 2: \"000　🚩 💬\"");
+            Line(phone.Do("pick 000"), "~ Label MainViewMessage \"hello\"");
         }
 
         [Fact]

@@ -74,12 +74,14 @@ namespace NorleTor.Tests
                 Assert.Equal(downloadable, page.FindByName<Button>("DlAndUzButton").IsVisible);
                 Assert.Equal(erasable, page.FindByName<Button>("DeleteButton").IsEnabled);
                 Assert.Equal(playable, page.FindByName<Button>("PlayButton").IsVisible);
+                Assert.Equal(playable, page.FindByName<Button>("NoteButton").IsVisible);
             });
         }
 
         [Fact]
         public void Note_completed_on_note_page_is_listed_and_read_back_on_next_start()
         {
+            Directory.CreateDirectory(Path.Combine(Files, "001"));
             LaunchPage page = Launch();
             UiThread.Invoke(() => ((IButtonController)page.FindByName<Button>("NoteButton")).SendClicked());
             Assert.True(UiThread.RunUntil(() => page.Navigation.NavigationStack.Last() is NotePage, WAIT));

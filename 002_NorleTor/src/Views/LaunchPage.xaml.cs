@@ -67,6 +67,7 @@ public partial class LaunchPage : ContentPage
 
     // ビューモデルバインド
     DeleteButton.BindingContext = model;
+    NoteButton.BindingContext = model;
     DlAndUzButton.BindingContext = model;
     PlayButton.BindingContext = model;
 
