@@ -27,12 +27,12 @@ namespace NorleTor.Helper
         /// <summary>
         /// 最大ボリューム
         /// </summary>
-        private const double MAX_VOLUME = 1.0;
+        internal const double MAX_VOLUME = 1.0;
 
         /// <summary>
         /// 最小ボリューム
         /// </summary>
-        private const double MIN_VOLUME = 0.0;
+        internal const double MIN_VOLUME = 0.0;
 
         /// <summary>
         /// デフォルトボリューム

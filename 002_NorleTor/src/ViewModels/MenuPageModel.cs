@@ -246,6 +246,16 @@ namespace NorleTor.ViewModels
         /// </summary>
         public double MinDoubleTapTimeoutMs => 50d;
 
+        /// <summary>
+        /// ボリュームの上限値
+        /// </summary>
+        public double MaxVolume => GameAudioPlayer.MAX_VOLUME;
+
+        /// <summary>
+        /// ボリュームの下限値
+        /// </summary>
+        public double MinVolume => GameAudioPlayer.MIN_VOLUME;
+
 
         /// <summary>
         /// ダブルタップタイムアウトの変位量
