@@ -296,6 +296,28 @@ namespace EscapeGameFramework2.Tests
             });
         }
 
+        [Theory]
+        [InlineData("Name=\"Box\"", "Name=\"Gone\"")]
+        [InlineData("<CurrentLocationName>Room1<", "<CurrentLocationName>Gone<")]
+        public void Load_SaveNamingWhatTheScenarioLacks_FailsAndChangesNothing(string name, string unknown)
+        {
+            Run(h =>
+            {
+                h.Click(120, 120);
+                h.G.SavePlayingData("old.dat", null);
+                h.G.OnResetRequired();
+                string before = h.Snapshot();
+                string path = Path.Combine(DeviceStorage.AppDataDirectory, "old.dat");
+                File.WriteAllText(path, File.ReadAllText(path).Replace(name, unknown));
+                h.Log.Clear();
+
+                h.G.LoadPlayingData("old.dat", null);
+
+                Assert.Equal("load:FAILED", h.Log.Last());
+                Assert.Equal(before, h.Snapshot());
+            }, Ex("GameLocationLayerStatusChanger Room1|Lamp|0|Visible"));
+        }
+
         [Fact]
         public void Save_IntoMissingFolder_RaisesSaveFailed()
         {

@@ -60,7 +60,7 @@ namespace EscapeGameFrameWork2
         }
         private static readonly BindableProperty CurrentSelectedItemDisplayNameProperty = BindableProperty.Create(nameof(CurrentSelectedItemDisplayName), typeof(string), typeof(GameManager), null, BindingMode.OneWay);
         public string CurrentSelectedItemDisplayName { get => (string)GetValue(CurrentSelectedItemDisplayNameProperty); private set => SetValue(CurrentSelectedItemDisplayNameProperty, value); }
-        private static readonly BindableProperty NoItemSelectedDisplayNameProperty = BindableProperty.Create(nameof(NoItemSelectedDisplayNameProperty), typeof(string), typeof(GameManager), "---", BindingMode.OneWay);
+        private static readonly BindableProperty NoItemSelectedDisplayNameProperty = BindableProperty.Create(nameof(NoItemSelectedDisplayName), typeof(string), typeof(GameManager), "---", BindingMode.OneWay);
         public string NoItemSelectedDisplayName { get => ((string)GetValue(NoItemSelectedDisplayNameProperty)); set => SetValue(NoItemSelectedDisplayNameProperty, value); }
         private static readonly BindableProperty IsItemPickupedProperty = BindableProperty.Create(nameof(IsItemPickuped), typeof(bool), typeof(GameManager), false, BindingMode.OneWay);
         public bool IsItemPickuped { get => ((bool)GetValue(IsItemPickupedProperty)); private set => SetValue(IsItemPickupedProperty, value); }
@@ -405,6 +405,14 @@ namespace EscapeGameFrameWork2
                     GameWorldData data = serializer.Deserialize(sr) as GameWorldData;
                     if (data != null)
                     {
+                        // 現在のシナリオにない場所やアイテムを含むデータは、何も反映せずに失敗とする
+                        if (data.LocationDataList.Any(d => !this.LocationList.ContainsKey(d.Name))
+                            || data.ItemDataList.Any(d => !this.ItemList.ContainsKey(d.Name))
+                            || !this.LocationList.ContainsKey(data.CurrentLocationName))
+                        {
+                            throw new Exception("Unknown location or item in GameWorldData!");
+                        }
+
                         for (int i = 0; i < data.LocationDataList.Count; i++)
                         {
                             this.LocationList[data.LocationDataList[i].Name].SetStorageData(data.LocationDataList[i]);
