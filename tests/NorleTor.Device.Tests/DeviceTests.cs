@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using Xunit;
 
 namespace NorleTor.Device.Tests
@@ -135,17 +136,35 @@ namespace NorleTor.Device.Tests
             Line(phone.Do("itemdoubletap Key"), "~ ImageButton CloseButton image=closeicon_black.png");
             phone.Do("tap CloseButton");
 
-            // use the key on the door: the escape timer (1500 ms) ends the game, the review request comes 2 s later
+            // use the key on the door: the escape timer (1500 ms) ends the game, the review request comes 2 s later,
+            // also when a button pressed just before the end still blinks
             phone.Do("tap RightButton");
+            var clock = Stopwatch.StartNew();
             string door = phone.Do("touch MainView 512 288");
             Line(door, "~ Label MainViewMessage \"鍵で扉が開いた。\"");
             Line(door, "~ Label SelectedItemLabel \"---\"");
-            string end = phone.Do("wait 1500", "[hidden]");
+            phone.Do("wait " + Math.Max(0, 1450 - clock.ElapsedMilliseconds));
+            string end = phone.Do("tap LeftButton", "[hidden]");
             Line(end, "~ ImageButton HintButton image=hinticon_black.png [hidden]");
             Assert.Contains("audio stopped: stream#", end);
             Assert.DoesNotContain("dialog:", end);
             Assert.Contains("buttons: [1] キャンセル / [2] Google Playで広告をみない", phone.Do("wait 1000", "dialog:"));
             Assert.Contains("url opened: http://play.google.com/store/apps/details?id=com.norletor.app", phone.Do("answer Google Playで広告をみない"));
+        }
+
+        [Fact]
+        public void A_scenario_that_cannot_be_read_shows_the_error_and_returns_to_the_launch_page()
+        {
+            using var phone = new Phone();
+            Directory.CreateDirectory(Path.Combine(phone.Files, "001"));
+            File.WriteAllText(Path.Combine(phone.Files, "001", "GameScenario.xml"), "<Game");
+            phone.Do("tap lblDropDown");
+            phone.Do("pick 000");
+            phone.Do("tap lblDropDown");
+            phone.Do("pick 001");
+
+            Assert.Contains("dialog: \"There is an error in XML document", phone.Do("tap PlayButton", "dialog:"));
+            Assert.Contains("page: StartupProgressPage -> LaunchPage", phone.Do("answer OK"));
         }
 
         [Fact]

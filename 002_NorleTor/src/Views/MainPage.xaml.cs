@@ -25,6 +25,7 @@ namespace NorleTor.Views
         private bool pushPageHandled;
         private List<ItemCollectionViewModel> itemVmList;
         private IDispatcherTimer timer;
+        private List<GameItemStatusChangeEventHandler> itemViewStatusHandlers = new List<GameItemStatusChangeEventHandler>(); // アイテム表示領域ごとのステータス更新ハンドラ
 
         public const int ITEM_VIEW_SCROLL_TIMEOUT_MS = 200; // 上下スワイプアニメーションの時間（ミリ秒）
 
@@ -316,7 +317,8 @@ namespace NorleTor.Views
                 model.IsAutoSaveEnabled = false;
                 model.IsItemViewEnabled = false;
 
-                execTimer(2000, ()=>{}, (a, i) =>
+                // ボタン点滅中のタイマーに妨げられないよう、専用のタイマーで待つ
+                Dispatcher.StartTimer(TimeSpan.FromMilliseconds(2000), () =>
                 {
                     // レビュー要請ダイアログ表示
                     IRequireReview requireReview = DependencyService.Get<IRequireReview>();
@@ -325,6 +327,7 @@ namespace NorleTor.Views
                     requireReview.DialogOkLabel = AppResources.RequireReviewDialogOkLabel;
                     requireReview.DialogCancelLabel = AppResources.RequireReviewDialogCancelLabel;
                     requireReview.Execute();
+                    return false;
                 });
             };
             #endregion // ゲーム開始・終了処理
@@ -937,6 +940,13 @@ namespace NorleTor.Views
         {
             ItemCollectionView.ItemsSource = null;
 
+            // 前回作成したアイテム表示領域のハンドラを外す
+            foreach (var handler in itemViewStatusHandlers)
+            {
+                gameMgr.ItemStatusUpdated -= handler;
+            }
+            itemViewStatusHandlers.Clear();
+
             // view生成用テンプレート
             var itemTemplate = new DataTemplate(() =>
             {
@@ -947,13 +957,15 @@ namespace NorleTor.Views
                 itemImage.SetBinding(GameItemCanvasView.IsVisibleProperty, "ItemImageIsVisible");
                 itemImage.PaintSurface += ItemView_PaintSurfaceRequired;
 
-                gameMgr.ItemStatusUpdated += (s, e) =>
+                GameItemStatusChangeEventHandler statusHandler = (s, e) =>
                 {
                     if (string.Equals(itemImage.ItemName, e.Name))
                     {
                         itemImage.InvalidateSurface();
                     }
                 };
+                gameMgr.ItemStatusUpdated += statusHandler;
+                itemViewStatusHandlers.Add(statusHandler);
 
                 ContentView innerFrame = new ContentView
                 {
@@ -1232,7 +1244,7 @@ namespace NorleTor.Views
 
                     // The "bitmap" holds the content of the image as a bit map
                     // 「bitmap」には画像の内容がビットマップとして保持される
-                    var bitmap = SKBitmap.Decode(bitmapStream);
+                    using var bitmap = SKBitmap.Decode(bitmapStream);
 
                     // Set the background image
                     // 背景画像をセットする
@@ -1255,7 +1267,7 @@ namespace NorleTor.Views
                 {
                     // The "bitmap" holds the content of the image as a bit map
                     // 「bitmap」には画像の内容がビットマップとして保持される
-                    var bitmap = SKBitmap.Decode(bitmapStream);
+                    using var bitmap = SKBitmap.Decode(bitmapStream);
 
                     var picSKRect = layerStatusRes.ImageRect == null ? new EscapeGameFrameWork2.Resource.GameImageRect() { X = 0, Y = 0, Width = 1024, Height = 576 }.ToSKRect(canvasView) : layerStatusRes.ImageRect.ToSKRect(canvasView);
 

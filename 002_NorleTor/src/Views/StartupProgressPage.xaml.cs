@@ -78,6 +78,7 @@ public partial class StartupProgressPage : ContentPage
         catch (Exception ex)
         {
             await this.DisplayAlert(ex.Message, ex.StackTrace, "OK");
+            await Navigation.PopAsync(true);
         }
     }
 
