@@ -142,7 +142,7 @@ namespace NorleTor.Tests
         }
 
         [Fact]
-        public void Bgm_mute_silences_keeps_silent_for_a_new_bgm_and_unmute_restores_the_volume()
+        public void Bgm_mute_silences_keeps_silent_for_a_new_bgm_that_replaces_the_old_and_unmute_applies_the_volume()
         {
             player.PrepareBgmResource(null, BGM);
             player.IsBgmMuted = false;
@@ -153,9 +153,8 @@ namespace NorleTor.Tests
             Assert.Equal(0.0, first.Volume);
             player.BgmVolume = 0.9;
             Assert.Equal(0.0, first.Volume);
-            player.BgmVolume = 0.4;
-            player.StopBgm();
             player.PrepareBgmResource(null, BGM);
+            Assert.DoesNotContain(first, AudioLog.Playing);
             AudioPlayer second = Started(player.PlayBgm).Single();
             Assert.Equal(0.0, second.Volume);
             Assert.True(player.IsBgmMuted);
@@ -164,7 +163,7 @@ namespace NorleTor.Tests
             player.Dispose();
 
             Assert.False(player.IsBgmMuted);
-            Assert.Equal(0.4, second.Volume, 6);
+            Assert.Equal(0.9, second.Volume, 6);
         }
 
         [Fact]

@@ -87,7 +87,7 @@ namespace NorleTor.Helper
                     if (value)
                     {
                         // This saves the volume in effect at mute time. BgmVolume changes made
-                        // while muted update currentBgmVol but not this saved value.
+                        // while muted update currentBgmVol, which unmuting restores.
                         backupBgmVol = currentBgmVol;
                         bgmPlayer.Volume = 0.0;
                     }
@@ -96,7 +96,7 @@ namespace NorleTor.Helper
                         // Unmuting when not muted is a no-op.
                         if (backupBgmVol != null)
                         {
-                            bgmPlayer.Volume = (float)backupBgmVol;
+                            bgmPlayer.Volume = this.currentBgmVol;
                             backupBgmVol = null;
                         }
                     }
@@ -248,7 +248,11 @@ namespace NorleTor.Helper
         public void Initialize()
         {
             // Emptying the list lets PrepareSeResource add the same names again, since
-            // Dictionary.Add throws on an existing key.
+            // Dictionary.Add throws on an existing key. The players dropped are released.
+            foreach (IAudioPlayer p in this.sePlayerList.Values)
+            {
+                p.Dispose();
+            }
             this.sePlayerList.Clear();
         }
 
@@ -291,8 +295,9 @@ namespace NorleTor.Helper
                 uri = ResourceHelper.CombineUri(resourceParam.FileAttribute, baseUri, resourceParam.Uri);
             }
 
-            // Replaces any current BGM player. Looping is set here, so callers only need to call
-            // PlayBgm.
+            // Releases and replaces any current BGM player. Looping is set here, so callers only
+            // need to call PlayBgm.
+            bgmPlayer?.Dispose();
             bgmPlayer = this.audioManager.CreatePlayer(ResourceHelper.GetStream(resourceParam.FileAttribute, uri));
             bgmPlayer.Loop = true;
             // If mute is on, the new player starts silent, so mute carries over when the BGM
