@@ -29,6 +29,14 @@ namespace NorleTor.Tests
                 {
                     HttpListenerContext c = await http.GetContextAsync();
                     string path = Path.Combine(AppContext.BaseDirectory, "ScenarioServer", Path.GetFileName(c.Request.Url.AbsolutePath));
+                    if (path.EndsWith("cut.zip"))
+                    {
+                        // the connection breaks off in the middle of the download
+                        c.Response.ContentLength64 = 100000;
+                        c.Response.OutputStream.Write(new byte[10000]);
+                        c.Response.Abort();
+                        continue;
+                    }
                     if (File.Exists(path))
                     {
                         byte[] body = File.ReadAllBytes(path);
@@ -71,6 +79,7 @@ namespace NorleTor.Tests
         [Theory]
         [InlineData("missing.zip", "norletor001", false)]
         [InlineData("001.zip", "wrong", false)]
+        [InlineData("cut.zip", "norletor001", false)]
         [InlineData("001.zip", "norletor001", true)]
         public void Failure_or_preset_returns_minus_one_and_a_failed_download_deletes_the_folder(string zip, string password, bool preset)
         {
@@ -83,6 +92,11 @@ namespace NorleTor.Tests
             Assert.Equal(-1, read);
             Assert.Equal(preset, Directory.Exists(folder));
             Assert.False(File.Exists(Path.Combine(Files, "tmp.zip")));
+            // and the temp file is closed (no open handle left to it, deleted or not)
+            Assert.DoesNotContain(Directory.GetFiles("/proc/self/fd").Select(fd =>
+            {
+                try { return new FileInfo(fd).LinkTarget; } catch (IOException) { return null; }
+            }), target => target != null && target.StartsWith(Path.Combine(Files, "tmp.zip")));
         }
     }
 }

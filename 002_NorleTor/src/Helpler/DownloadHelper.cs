@@ -55,7 +55,7 @@ namespace NorleTor.Helpler
                         var prevTotalRead = 0l;
 
                         //TEMP出力先
-                        var output = new FileStream(dlTempFileFullPath, FileMode.Create);
+                        using var output = new FileStream(dlTempFileFullPath, FileMode.Create);
 
                         //ダウンロード
                         do
