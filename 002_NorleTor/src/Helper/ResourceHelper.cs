@@ -181,9 +181,14 @@ namespace NorleTor.Helper
         /// <returns>拡張子付きファイル名</returns>
         public static string GetFileNameWithExtensionFromUri(GameResourceFileAttribute attr, string fullPath)
         {
+            // A stored file keeps its whole name, so "Sounds\a.b.mp3" gives "a.b.mp3".
+            if (attr == GameResourceFileAttribute.FILE)
+            {
+                return fullPath.Split(STORAGE_URI_SEPARATOR_CHAR).Last();
+            }
+
             var splitFileNameWithExts = SplitUri(attr, fullPath);
-            // Only the last two pieces are joined. For example, a file named "a.b.mp3" gives
-            // "b.mp3".
+            // Embedded names split at every dot, so only the last two pieces are joined.
             return new StringBuilder(splitFileNameWithExts[splitFileNameWithExts.Length - 2])
                 .Append(EXT_CHAR)
                 .Append(splitFileNameWithExts[splitFileNameWithExts.Length - 1])
@@ -197,8 +202,14 @@ namespace NorleTor.Helper
         /// <returns>拡張子なしファイル名</returns>
         public static string GetFileNameWithoutExtensionFromUri(GameResourceFileAttribute attr, string fullPath)
         {
+            // A stored file keeps all but its extension, so "Sounds\a.b.mp3" gives "a.b".
+            if (attr == GameResourceFileAttribute.FILE)
+            {
+                return Path.GetFileNameWithoutExtension(fullPath.Split(STORAGE_URI_SEPARATOR_CHAR).Last());
+            }
+
             var splitFileNameWithExts = SplitUri(attr, fullPath);
-            // Returns the piece just before the extension. "Sounds\bgm.mp3" gives "bgm".
+            // Returns the piece just before the extension. "Sounds.bgm.mp3" gives "bgm".
             return splitFileNameWithExts[splitFileNameWithExts.Length - 2];
         }
     }

@@ -7,9 +7,9 @@ namespace NorleTor.Helper
     {
         public StartupPrepareProgress(List<double> termPercentList, int currentTermIndex, int finishedCurrentItems, int totalCurrentItems)
         {
-            // This is an exact double comparison, so the weights must add to exactly 1.0. For
-            // example, {0.5, 0.25, 0.25} passes.
-            if (termPercentList.Sum() != 1.0)
+            // The weights must add to 1.0, allowing for floating-point rounding. For example,
+            // {0.5, 0.25, 0.25} and {0.1, 0.2, 0.7} pass.
+            if (Math.Abs(termPercentList.Sum() - 1.0) > 1e-9)
             {
                 throw new ArgumentException("Sum of termPercentWeights is not equal 1.0!");
             }

@@ -52,10 +52,8 @@ public class OperationModel : INotifyPropertyChanged
     public void Initialize()
     {
         this.IsAutoSaveEneabled = false;
-        // Writes the backing fields directly, so no PropertyChanged is raised; bound screens keep
-        // the previous manual-save and reset state until a setter runs.
-        this.isManualSaveEneabled = false;
-        this.isResetEneabled = false;
+        this.IsManualSaveEnabled = false;
+        this.IsResetEnabled = false;
         this.RequestFlag = RequestType.None;
         this.IsDownloadProgress = false;
         this.IsDownloadError = false;

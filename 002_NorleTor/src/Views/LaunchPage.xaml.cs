@@ -203,7 +203,7 @@ public partial class LaunchPage : ContentPage
     using (Stream stream = Helper.ResourceHelper.GetStream(EscapeGameFrameWork2.Resource.GameResourceFileAttribute.SystemFileDir, model.SelectedThumbnailUri)) {
       using (SKManagedStream skStream = new SKManagedStream(stream)) {
         // ビットマップ
-        SKBitmap bitMap = SKBitmap.Decode(skStream);
+        using SKBitmap bitMap = SKBitmap.Decode(skStream);
         // リソース範囲取得
         var sourceRect = new EscapeGameFrameWork2.Resource.GameImageRect() {
           X = 0,
@@ -396,13 +396,13 @@ public partial class LaunchPage : ContentPage
       if (selectScenarioNoPicker == null) {
         return null;
       }
-      selectedScenarioNo = (selectScenarioNoPicker.SelectedItem as LaunchPagePickerModel).No;
+      selectedScenarioNo = (selectScenarioNoPicker.SelectedItem as LaunchPagePickerModel)?.No;
     }
     else {
       if (selectScenarioNoDropDownButton == null) {
         return null;
       }
-      selectedScenarioNo = (selectScenarioNoDropDownButton.CurrentItem as LaunchPagePickerModel).No;
+      selectedScenarioNo = (selectScenarioNoDropDownButton.CurrentItem as LaunchPagePickerModel)?.No;
     }
     return selectedScenarioNo;
   }
@@ -486,7 +486,7 @@ public partial class LaunchPage : ContentPage
     // 画像ファイルを重ねて表示
     using (Stream stream = Helper.ResourceHelper.GetStream(EscapeGameFrameWork2.Resource.GameResourceFileAttribute.SystemFileDir, "Images.menuicon_black.png")) {
       using (SKManagedStream skStream = new SKManagedStream(stream)) {
-        SKBitmap bitMap = SKBitmap.Decode(skStream);
+        using SKBitmap bitMap = SKBitmap.Decode(skStream);
         // ビットマップを画像タイプに合わせて
         var scale = Math.Min((float)info.Width / (float)bitMap.Width, (float)info.Height / bitMap.Height);
         var x = (info.Width - scale * bitMap.Width) / 2;

@@ -355,6 +355,7 @@ public partial class MemoPage : ContentPage
 
         if (isFileReloadRequired)
         {
+            currentMemoSnapShoteBitmap?.Dispose();
             currentMemoSnapShoteBitmap = null;
             isFileReloadRequired= false;
             if (System.IO.File.Exists(model.CurrentPageFilePath))
@@ -400,10 +401,14 @@ public partial class MemoPage : ContentPage
             canvas.Flush();
             using (SKImage image = args.Surface.Snapshot())
             {
+                currentMemoSnapShoteBitmap?.Dispose();
                 currentMemoSnapShoteBitmap = SKBitmap.FromImage(image);
             }
 
-            clearPathInfo();
+            // 描画中のパスは指が離れるまで残す
+            completedWriteBlackPaths.Clear();
+            completedWriteRedPaths.Clear();
+            completedErasePaths.Clear();
         }
     }
 
@@ -413,7 +418,9 @@ public partial class MemoPage : ContentPage
         {
             using var stream = new System.IO.FileStream(model.CurrentPageFilePath,System.IO.FileMode.Create);
 
-            SKImage.FromBitmap(currentMemoSnapShoteBitmap).Encode(SKEncodedImageFormat.Png, 100).SaveTo(stream);
+            using SKImage image = SKImage.FromBitmap(currentMemoSnapShoteBitmap);
+            using SKData data = image.Encode(SKEncodedImageFormat.Png, 100);
+            data.SaveTo(stream);
         }
     }
 

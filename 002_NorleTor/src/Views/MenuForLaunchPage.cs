@@ -112,6 +112,8 @@ public partial class MenuForLaunchPage : ContentPage {
         this.SeMuteSwitch.Toggled += (s, e) => {
             this.SeVolumeSlider.IsEnabled = !e.Value;
         };
+        this.BgmVolumeSlider.IsEnabled = !this.BgmMuteSwitch.IsToggled;
+        this.SeVolumeSlider.IsEnabled = !this.SeMuteSwitch.IsToggled;
 
         // ウェブページの表示はとりあえず最前面で表示
         this.HowToPlayButton.Clicked += (s, e) => {

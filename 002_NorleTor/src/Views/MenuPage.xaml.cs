@@ -159,6 +159,8 @@ public partial class MenuPage : ContentPage
         {
             SeVolumeSlider.IsEnabled = !e.Value;
         };
+        BgmVolumeSlider.IsEnabled = !BgmMuteSwitch.IsToggled;
+        SeVolumeSlider.IsEnabled = !SeMuteSwitch.IsToggled;
 
         SaveButton.Clicked += async (s, e) =>
         {
