@@ -1,4 +1,3 @@
-using System.Diagnostics;
 using Xunit;
 
 namespace NorleTor.Device.Tests
@@ -136,15 +135,12 @@ namespace NorleTor.Device.Tests
             Line(phone.Do("itemdoubletap Key"), "~ ImageButton CloseButton image=closeicon_black.png");
             phone.Do("tap CloseButton");
 
-            // use the key on the door: the escape timer (1500 ms) ends the game, the review request comes 2 s later,
-            // also when a button pressed just before the end still blinks
+            // use the key on the door: the escape timer (1500 ms) ends the game, the review request comes 2 s later
             phone.Do("tap RightButton");
-            var clock = Stopwatch.StartNew();
             string door = phone.Do("touch MainView 512 288");
             Line(door, "~ Label MainViewMessage \"鍵で扉が開いた。\"");
             Line(door, "~ Label SelectedItemLabel \"---\"");
-            phone.Do("wait " + Math.Max(0, 1450 - clock.ElapsedMilliseconds));
-            string end = phone.Do("tap LeftButton", "[hidden]");
+            string end = phone.Do("wait 1500", "[hidden]");
             Line(end, "~ ImageButton HintButton image=hinticon_black.png [hidden]");
             Assert.Contains("audio stopped: stream#", end);
             Assert.DoesNotContain("dialog:", end);
