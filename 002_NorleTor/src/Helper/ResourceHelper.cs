@@ -205,7 +205,7 @@ namespace NorleTor.Helper
             // A stored file keeps all but its extension, so "Sounds\a.b.mp3" gives "a.b".
             if (attr == GameResourceFileAttribute.FILE)
             {
-                return Path.GetFileNameWithoutExtension(fullPath.Split(STORAGE_URI_SEPARATOR_CHAR).Last());
+                return Path.GetFileNameWithoutExtension(GetFileNameWithExtensionFromUri(attr, fullPath));
             }
 
             var splitFileNameWithExts = SplitUri(attr, fullPath);

@@ -405,10 +405,7 @@ public partial class MemoPage : ContentPage
                 currentMemoSnapShoteBitmap = SKBitmap.FromImage(image);
             }
 
-            // 描画中のパスは指が離れるまで残す
-            completedWriteBlackPaths.Clear();
-            completedWriteRedPaths.Clear();
-            completedErasePaths.Clear();
+            clearPathInfo();
         }
     }
 
@@ -438,14 +435,10 @@ public partial class MemoPage : ContentPage
 
     private void clearPathInfo()
     {
+        // 描画中のパスは指が離れるまで残す
         completedWriteBlackPaths.Clear();
-        inProgressWriteBlackPaths.Clear();
-
         completedWriteRedPaths.Clear();
-        inProgressWriteRedPaths.Clear();
-
         completedErasePaths.Clear();
-        inProgressErasePaths.Clear();
     }
 
     /// <summary>
