@@ -40,11 +40,11 @@ namespace EscapeGameFrameWork2.Action.Executor
                     break;
                 case "GameLocationLayerStatusChanger":
                     GameExecutorFactory.makeGameLayerStatusChangerParamList(paramList,
-                        out string[] locUpdateNames, out string[] locBaseStatusNames, out int[] locIndices);
+                        out string[] locNames, out string[] locStatusNames, out int[] locIndices);
                     if (paramList.Length % 3 == 2)
                     {
                         returnExeObj = new GameLocationLayerStatusChanger(
-                            locUpdateNames, locBaseStatusNames, locIndices,
+                            locNames, locStatusNames, locIndices,
                             (GameStatusChangeFunction)Enum.Parse(typeof(GameStatusChangeFunction), paramList[paramList.Length - 2]),
                             paramList[paramList.Length - 1],
                             mgr);
@@ -52,7 +52,7 @@ namespace EscapeGameFrameWork2.Action.Executor
                     else
                     {
                         returnExeObj = new GameLocationLayerStatusChanger(
-                            locUpdateNames, locBaseStatusNames, locIndices,
+                            locNames, locStatusNames, locIndices,
                             (GameStatusChangeFunction)Enum.Parse(typeof(GameStatusChangeFunction), paramList[paramList.Length - 1]),
                             null,
                             mgr);
@@ -60,11 +60,11 @@ namespace EscapeGameFrameWork2.Action.Executor
                     break;
                 case "GameLocationLayerStatusCopier":
                     GameExecutorFactory.makeGameLayerStatusCopierParamList(paramList,
-                        out string[] srcLocationAndLayerStatusShowNames, out string[] srcLocationAndLayerStatusNames, out int[] srcLocationAndLayerStatusIndices,
-                        out string[] dstLocationAndLayerStatusShowNames, out string[] dstLocationAndLayerStatusNames, out int[] dstLocationAndLayerStateIndices);
+                        out string[] srcLocationNames, out string[] srcLocationStatusNames, out int[] srcLocationIndices,
+                        out string[] dstLocationNames, out string[] dstLocationStatusNames, out int[] dstLocationIndices);
                     returnExeObj = new GameLocationLayerStatusCopier(
-                        srcLocationAndLayerStatusShowNames, srcLocationAndLayerStatusNames, srcLocationAndLayerStatusIndices,
-                        dstLocationAndLayerStatusShowNames, dstLocationAndLayerStatusNames, dstLocationAndLayerStateIndices,
+                        srcLocationNames, srcLocationStatusNames, srcLocationIndices,
+                        dstLocationNames, dstLocationStatusNames, dstLocationIndices,
                         mgr);
                     break;
                 case "GameLocationLayerStatusExchanger":
@@ -90,11 +90,11 @@ namespace EscapeGameFrameWork2.Action.Executor
                     break;
                 case "GameItemLayerStatusChanger":
                     GameExecutorFactory.makeGameLayerStatusChangerParamList(paramList,
-                        out string[] itemUpdateNames, out string[] itemBaseStatusNames, out int[] itemIndices);
+                        out string[] itemNames, out string[] itemStatusNames, out int[] itemIndices);
                     if (paramList.Length % 3 == 2)
                     {
                         returnExeObj = new GameItemLayerStatusChanger(
-                            itemUpdateNames, itemBaseStatusNames, itemIndices,
+                            itemNames, itemStatusNames, itemIndices,
                             (GameStatusChangeFunction)Enum.Parse(typeof(GameStatusChangeFunction), paramList[paramList.Length - 2]),
                             paramList[paramList.Length - 1],
                             mgr);
@@ -102,7 +102,7 @@ namespace EscapeGameFrameWork2.Action.Executor
                     else
                     {
                         returnExeObj = new GameItemLayerStatusChanger(
-                            itemUpdateNames, itemBaseStatusNames, itemIndices,
+                            itemNames, itemStatusNames, itemIndices,
                             (GameStatusChangeFunction)Enum.Parse(typeof(GameStatusChangeFunction), paramList[paramList.Length - 1]),
                             null,
                             mgr);
@@ -110,11 +110,11 @@ namespace EscapeGameFrameWork2.Action.Executor
                     break;
                 case "GameItemLayerStatusCopier":
                     GameExecutorFactory.makeGameLayerStatusCopierParamList(paramList,
-                        out string[] srcItemAndLayerStatusShowNames, out string[] srcItemAndLayerStatusNames, out int[] srcItemAndLayerStatusIndices,
-                        out string[] dstItemAndLayerStatusShowNames, out string[] dstItemAndLayerStatusNames, out int[] dstItemAndLayerStateIndices);
+                        out string[] srcItemNames, out string[] srcItemStatusNames, out int[] srcItemIndices,
+                        out string[] dstItemNames, out string[] dstItemStatusNames, out int[] dstItemIndices);
                     returnExeObj = new GameItemLayerStatusCopier(
-                        srcItemAndLayerStatusShowNames, srcItemAndLayerStatusNames, srcItemAndLayerStatusIndices,
-                        dstItemAndLayerStatusShowNames, dstItemAndLayerStatusNames, dstItemAndLayerStateIndices,
+                        srcItemNames, srcItemStatusNames, srcItemIndices,
+                        dstItemNames, dstItemStatusNames, dstItemIndices,
                         mgr);
                     break;
                 case "GameItemLayerStatusExchanger":
