@@ -206,13 +206,13 @@ public class MainPageModel
     /// 途中経過データファイルのパス
     /// </summary>
     public string DataFilePath
-        => ResourceHelper.CombineUri(GameResourceFileAttribute.File, entryModel.StorageBaseUri, "Manu.dat");
+        => ResourceHelper.CombineUri(GameResourceFileAttribute.File, entryModel.StorageBaseUri, Constants.DATA_FILENAME);
 
     /// <summary>
     /// オートセーブデータファイルのパス
     /// </summary>
     public string AutoDataFilePath
-        => ResourceHelper.CombineUri(GameResourceFileAttribute.File, entryModel.StorageBaseUri, "Auto.dat");
+        => ResourceHelper.CombineUri(GameResourceFileAttribute.File, entryModel.StorageBaseUri, Constants.AUTODATA_FILENAME);
 
     /// <summary>
     /// BGM設定ミュートかどうか

@@ -136,7 +136,7 @@ namespace NorleTor.ViewModels
             {
                 // Files use the 0-based Index while the picker shows Index + 1. For example, the
                 // page shown as "Page : 4" is saved as "Page_3.png".
-                string fileName = string.Format("Page_{0}.png", this.SelectedPage.Index);
+                string fileName = string.Format(Constants.MEMO_PAGE_FILENAME_FORMAT, this.SelectedPage.Index);
                 // Storage goes under AppDataDirectory and the scenario's StorageBaseUri, so each
                 // scenario has its own set of page files.
                 return ResourceHelper.CombineUri(GameResourceFileAttribute.Storage,
@@ -156,7 +156,7 @@ namespace NorleTor.ViewModels
 
             // Exactly ten pages, Index 0 to 9. The number is right-aligned in two columns: i = 0
             // gives " Page :  1 " and i = 9 gives " Page : 10 ".
-            for (int i = 0; i < 10; i++)
+            for (int i = 0; i < Constants.MAX_MEMO_PAGE_NUM; i++)
             {
                 this.PageList.Add(new MemoPagePickerModel()
                 {

@@ -111,7 +111,7 @@ namespace NorleTor.ViewModels
                 // The manual save file is named "Manu.dat" under StorageBaseUri. A change to that
                 // name would have to be made wherever the file is written.
                 var playerDataPath = ResourceHelper.CombineUri(GameResourceFileAttribute.Storage,
-                                                               entryModel.StorageBaseUri, @"Manu.dat");
+                                                               entryModel.StorageBaseUri, Constants.DATA_FILENAME);
 
                 // This is false when no game manager is given. The file check runs on every read.
                 return this.gameMgr?.CheckPlayingDataFile(playerDataPath) ?? false;
@@ -127,7 +127,7 @@ namespace NorleTor.ViewModels
             {
                 // The autosave file "Auto.dat" is checked the same way as the manual save.
                 var playerDataPath = ResourceHelper.CombineUri(GameResourceFileAttribute.Storage,
-                                                               entryModel.StorageBaseUri, @"Auto.dat");
+                                                               entryModel.StorageBaseUri, Constants.AUTODATA_FILENAME);
 
                 return this.gameMgr?.CheckPlayingDataFile(playerDataPath) ?? false;
             }

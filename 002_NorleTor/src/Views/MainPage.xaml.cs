@@ -188,10 +188,10 @@ namespace NorleTor.Views
         #endregion // コマンド
 
         #region 操作ボタンレイアウト制御用定数
-        // 操作ボタンの最小の長さ
-        private const int OPERATION_BUTTON_MIN_WIDTH = 50;
-        // 方向キーの最小の長さ
-        private const int DIRECTION_BUTTON_MIN_THICKNESS = 130;
+        // 操作ボタンの最大の長さ
+        private const int OPERATION_BUTTON_MAX_WIDTH = 50;
+        // 方向キーの最大の長さ
+        private const int DIRECTION_BUTTON_MAX_THICKNESS = 130;
         #endregion // 操作ボタンレイアウト制御用定数
 
         public MainPage(MainPageModel pModel)
@@ -221,7 +221,7 @@ namespace NorleTor.Views
             gameMgr.SeVolume = model.SeVolume;
 
             #region ロード・セーブイベントハンドラ登録処理
-            gameMgr.ItemNotAcquireImageInfo = new GameResourceParam() { Type = GameResourceType.Image, Name = "Item_NotAcquired", Uri = "Item_NotAcquired.jpg" };
+            gameMgr.ItemNotAcquireImageInfo = new GameResourceParam() { Type = GameResourceType.Image, Name = Constants.ITEM_NOT_ACQUIRED_IMAGE_NAME, Uri = Constants.ITEM_NOT_ACQUIRED_IMAGE_URI };
 
             // ロード完了時
             gameMgr.DataLoadCompleted += (s, e) =>
@@ -309,7 +309,7 @@ namespace NorleTor.Views
             gameMgr.Ended += (s, e) =>
             {
                 gameMgr.StopBgm();
-                gameMgr.PlaySe("Applause");
+                gameMgr.PlaySe(Constants.ENDING_SE);
 
                 HintButton.IsVisible = false;
                 MemoButton.IsVisible = false;
@@ -603,7 +603,7 @@ namespace NorleTor.Views
         }
         private void handleCloseButtonPushed()
         {
-            execTimer(100, () => {
+            execTimer(Constants.BUTTON_BLINK_MS, () => {
                 CloseButton.BackgroundColor = model.ButtonBlinkColor;
             }, (s, e) => {
                 clearButtonColor();
@@ -618,7 +618,7 @@ namespace NorleTor.Views
         }
         private void handleUpButtonPushed()
         {
-            execTimer(100, () => {
+            execTimer(Constants.BUTTON_BLINK_MS, () => {
                 UpButton.BackgroundColor = model.ButtonBlinkColor;
             }, (s, e) => {
                 clearButtonColor();
@@ -634,7 +634,7 @@ namespace NorleTor.Views
 
         private void handleDownButtonPushed()
         {
-            execTimer(100, () => {
+            execTimer(Constants.BUTTON_BLINK_MS, () => {
                 if (DownButtonStart.IsVisible) {
                     DownButtonStart.BackgroundColor = model.ButtonBlinkColor;
                 }
@@ -658,7 +658,7 @@ namespace NorleTor.Views
 
         private void handleLeftButtonPushed()
         {
-            execTimer(100, () => {
+            execTimer(Constants.BUTTON_BLINK_MS, () => {
                 LeftButton.BackgroundColor = model.ButtonBlinkColor;
             }, (s, e) => {
                 clearButtonColor();
@@ -673,7 +673,7 @@ namespace NorleTor.Views
 
         private void handleRightButtonPushed()
         {
-            execTimer(100, () => {
+            execTimer(Constants.BUTTON_BLINK_MS, () => {
                 RightButton.BackgroundColor = model.ButtonBlinkColor;
             }, (s, e) => {
                 clearButtonColor();
@@ -688,7 +688,7 @@ namespace NorleTor.Views
 
         private void handleMemoButtonPushed()
         {
-            execTimer(100, () => {
+            execTimer(Constants.BUTTON_BLINK_MS, () => {
                 MemoButton.BackgroundColor = model.ButtonBlinkColor;
             }, (s, e) => {
                 clearButtonColor();
@@ -711,7 +711,7 @@ namespace NorleTor.Views
         }
         private void handleMenuButtonPushed()
         {
-            execTimer(100, () => {
+            execTimer(Constants.BUTTON_BLINK_MS, () => {
                 MenuButton.BackgroundColor = model.ButtonBlinkColor;
             }, (s, e) => {
                 clearButtonColor();
@@ -740,7 +740,7 @@ namespace NorleTor.Views
 
         private void handleHintButtonPushed()
         {
-            execTimer(100, () => {
+            execTimer(Constants.BUTTON_BLINK_MS, () => {
                 HintButton.BackgroundColor = model.ButtonBlinkColor;
             }, (s, e) => {
                 clearButtonColor();
@@ -864,7 +864,7 @@ namespace NorleTor.Views
         }
         private void handleReturnToTopButtonPushed()
         {
-            execTimer(100, () => {
+            execTimer(Constants.BUTTON_BLINK_MS, () => {
                 ReturnToTopButton.BackgroundColor = model.ButtonBlinkColor;
             }, (s, e) => {
                 clearButtonColor();
@@ -1078,7 +1078,7 @@ namespace NorleTor.Views
             itemVmList = new List<ItemCollectionViewModel>();
 
             // 固定で20アイテム分の表示枠を用意する
-            for (int i = 0; i < 20; i++)
+            for (int i = 0; i < Constants.MAX_ITEM_NUM; i++)
             {
                 itemVmList.Add(new ItemCollectionViewModel() { DoubleTapTimeoutMs = model.DoubleTapTimeoutMs });
             }
@@ -1140,7 +1140,7 @@ namespace NorleTor.Views
             }
 
             // 残り行を初期化する
-            for (int i = gameMgr.ItemNameArrayOrderByAcquiredIndex.Length; i < 20; i++)
+            for (int i = gameMgr.ItemNameArrayOrderByAcquiredIndex.Length; i < Constants.MAX_ITEM_NUM; i++)
             {
                 itemVmList[i].ItemName = null;
                 itemVmList[i].ItemImageIsVisible = false;
@@ -1198,31 +1198,31 @@ namespace NorleTor.Views
         // Give the combination of resources to be displayed in the arguments of this method and draw them on the association elements
         private void drawBitmapToCanvas(GameCanvasView canvasView, SKCanvas canvas, GameResourceParam baseStatusRes, GameResourceParam[] layerStatusResList)
         {
-            double wDpi = canvasView.Width;
-            double hDpi = canvasView.Height;
+            double canvasWidth = canvasView.Width;
+            double canvasHeight = canvasView.Height;
 
             if (DeviceInfo.Platform == DevicePlatform.Android || DeviceInfo.Platform == DevicePlatform.iOS)
             {
                 // モバイル端末ではキャンバスのデバイスクリップ領域のサイズを用いる
-                wDpi = canvas.DeviceClipBounds.Width;
-                hDpi = canvas.DeviceClipBounds.Height;
+                canvasWidth = canvas.DeviceClipBounds.Width;
+                canvasHeight = canvas.DeviceClipBounds.Height;
             }
 
             // 拡大率を計算する
             // Calculate the expansion rate
-            double expandRateW = (float) wDpi/ 1024;
-            double expandRateH = (float) hDpi/ 576;
+            double expandRateW = (float) canvasWidth/ 1024;
+            double expandRateH = (float) canvasHeight/ 576;
 
             if (expandRateW > expandRateH) {
                 canvasView.Expand = expandRateH;
                 // ゲーム画面の描画原点を設定する
-                canvasView.GameScreenOriginX = (float) wDpi/ 2 - 512 * canvasView.Expand;
+                canvasView.GameScreenOriginX = (float) canvasWidth/ 2 - 512 * canvasView.Expand;
                 canvasView.GameScreenOriginY = 0;
             } else {
                 canvasView.Expand = expandRateW;
                 // ゲーム画面の描画原点を設定する
                 canvasView.GameScreenOriginX = 0;
-                canvasView.GameScreenOriginY = (float) hDpi/ 2 - 288 * canvasView.Expand;
+                canvasView.GameScreenOriginY = (float) canvasHeight/ 2 - 288 * canvasView.Expand;
             }
 
             GameResourceFileAttribute type = model.IsPreset ? GameResourceFileAttribute.ResourceInAssembly : GameResourceFileAttribute.RawFileInAssembly;
@@ -1280,8 +1280,8 @@ namespace NorleTor.Views
 
         private void updateMainViewPartsLayout()
         {
-            double buttonW = Math.Min(OPERATION_BUTTON_MIN_WIDTH, Math.Min(this.MainView.Width / 14, this.MainView.Height / 8));
-            double directionButtonW = Math.Min(DIRECTION_BUTTON_MIN_THICKNESS, Math.Min(this.MainView.Width / 7, this.MainView.Height / 4));
+            double buttonW = Math.Min(OPERATION_BUTTON_MAX_WIDTH, Math.Min(this.MainView.Width / 14, this.MainView.Height / 8));
+            double directionButtonW = Math.Min(DIRECTION_BUTTON_MAX_THICKNESS, Math.Min(this.MainView.Width / 7, this.MainView.Height / 4));
 
             // Up/Left/Right/Down/CloseButtonの大きさと位置を調整
             CloseButton.WidthRequest = CloseButton.HeightRequest = LeftButton.WidthRequest = RightButton.WidthRequest = UpButton.HeightRequest = DownButtonStart.HeightRequest = DownButtonCenter.HeightRequest = DownButtonEnd.HeightRequest = buttonW;

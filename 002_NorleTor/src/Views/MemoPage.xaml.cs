@@ -57,7 +57,7 @@ public partial class MemoPage : ContentPage
     private bool isTakeSnapshotRequired = false; 
     private bool isFileReloadRequired = false;
 
-    private SKBitmap currentMemoSnapShoteBitmap = null;
+    private SKBitmap currentMemoSnapshotBitmap = null;
 
     private Microsoft.Maui.Dispatching.IDispatcherTimer timer = null;
 
@@ -75,7 +75,7 @@ public partial class MemoPage : ContentPage
 
         if (DeviceInfo.Platform == DevicePlatform.iOS)
         {
-            var ppicker = new Picker()
+            var pagePicker = new Picker()
             {
                 Title = NorleTor.Resources.Languages.AppResources.SelectScenarioNoLabelText,
                 TextColor = model.ButtonTextColor,
@@ -83,18 +83,18 @@ public partial class MemoPage : ContentPage
                 ItemDisplayBinding = new Binding("DisplayText"),
                 VerticalOptions = LayoutOptions.Center,
             };
-            ppicker.BindingContext = model;
-            ppicker.SetBinding(Picker.ItemsSourceProperty, "PageList");
-            ppicker.SetBinding(Picker.SelectedItemProperty, "SelectedPage");
-            ppicker.Focused += (s, e) =>
+            pagePicker.BindingContext = model;
+            pagePicker.SetBinding(Picker.ItemsSourceProperty, "PageList");
+            pagePicker.SetBinding(Picker.SelectedItemProperty, "SelectedPage");
+            pagePicker.Focused += (s, e) =>
             {
                 SaveCurrentPageMemo();
             };
-            ppicker.SelectedIndexChanged += (s, e) =>
+            pagePicker.SelectedIndexChanged += (s, e) =>
             {
                 reloadCurrentPageMemo();
             };
-            MemoToolStack.Add(ppicker);
+            MemoToolStack.Add(pagePicker);
         }
         else
         {
@@ -163,7 +163,7 @@ public partial class MemoPage : ContentPage
         TrashButton.Source = ImageSource.FromFile("trash.png");
         TrashButton.Clicked += async (s, e) =>
         {
-            execTimer(100,
+            execTimer(Constants.BUTTON_BLINK_MS,
                 () =>
                 {
                     TrashButton.BackgroundColor = Colors.Black;
@@ -355,8 +355,8 @@ public partial class MemoPage : ContentPage
 
         if (isFileReloadRequired)
         {
-            currentMemoSnapShoteBitmap?.Dispose();
-            currentMemoSnapShoteBitmap = null;
+            currentMemoSnapshotBitmap?.Dispose();
+            currentMemoSnapshotBitmap = null;
             isFileReloadRequired= false;
             if (System.IO.File.Exists(model.CurrentPageFilePath))
             {
@@ -364,7 +364,7 @@ public partial class MemoPage : ContentPage
                 using SKManagedStream skstream = new SKManagedStream(stream);
                 try
                 {
-                    currentMemoSnapShoteBitmap = SKBitmap.Decode(skstream);
+                    currentMemoSnapshotBitmap = SKBitmap.Decode(skstream);
                 }
                 catch
                 {
@@ -372,9 +372,9 @@ public partial class MemoPage : ContentPage
             }
         }
 
-        if (currentMemoSnapShoteBitmap != null)
+        if (currentMemoSnapshotBitmap != null)
         {
-            canvas.DrawBitmap(currentMemoSnapShoteBitmap, 0, 0);
+            canvas.DrawBitmap(currentMemoSnapshotBitmap, 0, 0);
         }
 
 
@@ -401,8 +401,8 @@ public partial class MemoPage : ContentPage
             canvas.Flush();
             using (SKImage image = args.Surface.Snapshot())
             {
-                currentMemoSnapShoteBitmap?.Dispose();
-                currentMemoSnapShoteBitmap = SKBitmap.FromImage(image);
+                currentMemoSnapshotBitmap?.Dispose();
+                currentMemoSnapshotBitmap = SKBitmap.FromImage(image);
             }
 
             clearPathInfo();
@@ -411,11 +411,11 @@ public partial class MemoPage : ContentPage
 
     public void SaveCurrentPageMemo()
     {
-        if (currentMemoSnapShoteBitmap != null)
+        if (currentMemoSnapshotBitmap != null)
         {
             using var stream = new System.IO.FileStream(model.CurrentPageFilePath,System.IO.FileMode.Create);
 
-            using SKImage image = SKImage.FromBitmap(currentMemoSnapShoteBitmap);
+            using SKImage image = SKImage.FromBitmap(currentMemoSnapshotBitmap);
             using SKData data = image.Encode(SKEncodedImageFormat.Png, 100);
             data.SaveTo(stream);
         }
