@@ -272,10 +272,10 @@ namespace NorleTor
                 var path = Path.Combine(FileSystem.Current.AppDataDirectory, fileName);
                 if (File.Exists(path))
                 {
-                    var json = File.ReadAllText(path);
+                    var xml = File.ReadAllText(path);
                     var serializer = new XmlSerializer(typeof(Models.EnvironmentDataModel));
 
-                    using var reader = new StringReader(json);
+                    using var reader = new StringReader(xml);
                     App.environmentData = serializer.Deserialize(reader) as Models.EnvironmentDataModel;
                 }
             }
@@ -320,10 +320,10 @@ namespace NorleTor
                 var path = Path.Combine(FileSystem.Current.AppDataDirectory, Constants.NOTE_FILENAME);
                 if (File.Exists(path))
                 {
-                    var json = File.ReadAllText(path);
+                    var xml = File.ReadAllText(path);
 
                     var serializer = new XmlSerializer(typeof(List<Models.NoteDataModel>));
-                    using var reader = new StringReader(json);
+                    using var reader = new StringReader(xml);
                     var noteList = (List<Models.NoteDataModel>)serializer.Deserialize(reader);
                     if (noteList == null || noteList.Count <= 0) throw new ArgumentException("NoteList is Empty!");
 

@@ -89,7 +89,7 @@ namespace NorleTor.Helper
                         // This saves the volume in effect at mute time. BgmVolume changes made
                         // while muted update currentBgmVol, which unmuting restores.
                         backupBgmVol = currentBgmVol;
-                        bgmPlayer.Volume = 0.0;
+                        bgmPlayer.Volume = MIN_VOLUME;
                     }
                     else
                     {

@@ -59,7 +59,7 @@ namespace NorleTor.Helper
 
             try
             {
-                if (File.Exists(Path.Combine(this.fullPath)))
+                if (File.Exists(this.fullPath))
                 {
                     string inputText = File.ReadAllText(this.fullPath);
 

@@ -25,7 +25,7 @@ namespace NorleTor.Helpler
         /// <summary>
         /// ダウンロードタスクを生成する。
         /// </summary>
-        public static async Task<long> CreateDownloadTask(DownloadProgressPageModel entryToDownload, IProgress<DownloadProgressReport>? progessReporter)
+        public static async Task<long> CreateDownloadTask(DownloadProgressPageModel entryToDownload, IProgress<DownloadProgressReport>? progressReporter)
         {
             if (!entryToDownload.IsDownloadable)
             {
@@ -74,7 +74,7 @@ namespace NorleTor.Helpler
                                 totalRead += read;
 
                                 //ダウンロード進捗通知
-                                if (progessReporter != null && totalBytes > 0 && (totalRead - prevTotalRead) > NOTIFY_READ_BYTES)
+                                if (progressReporter != null && totalBytes > 0 && (totalRead - prevTotalRead) > NOTIFY_READ_BYTES)
                                 {
                                     if (totalRead >= totalBytes)
                                     {
@@ -82,8 +82,7 @@ namespace NorleTor.Helpler
 
                                     }
                                     prevTotalRead = totalRead;
-                                    var progress = new DownloadProgressReport(DownloadTaskType.DOWNLOAD, ((totalRead * 1.0) / totalBytes) * 1.0);
-                                    progessReporter.Report(progress);
+                                    progressReporter.Report(new DownloadProgressReport(DownloadTaskType.DOWNLOAD, (totalRead * 1.0) / totalBytes));
                                 }
                             }
                         }
@@ -92,10 +91,9 @@ namespace NorleTor.Helpler
                         //解凍前にストリームを閉じておく（そうしないと書き込み中とみなされてZipFileの処理でエラーになるので）。
                         output.Close();
 
-                        if (progessReporter != null && totalBytes > 0)
+                        if (progressReporter != null && totalBytes > 0)
                         {
-                            var progress = new DownloadProgressReport(DownloadTaskType.UNZIP, 0);
-                            progessReporter.Report(progress);
+                            progressReporter.Report(new DownloadProgressReport(DownloadTaskType.UNZIP, 0));
                         }
                         using (var zipFile = new ZipFile(dlTempFileFullPath))
                         {
@@ -105,8 +103,7 @@ namespace NorleTor.Helpler
                             {
                                 Progress = new ProgressHandler((object s, ProgressEventArgs e) =>
                                 {
-                                    var progress = new DownloadProgressReport(DownloadTaskType.UNZIP, ((e.PercentComplete / 100.0) / (fileCount * 1.0)) + (((fileCompleted * 1.0) / fileCount) * 1.0));
-                                    progessReporter?.Report(progress);
+                                    progressReporter?.Report(new DownloadProgressReport(DownloadTaskType.UNZIP, (e.PercentComplete / 100.0 / fileCount) + ((fileCompleted * 1.0) / fileCount)));
                                 }),
                                 CompletedFile = new CompletedFileHandler((object s, ScanEventArgs e) =>
                                 {
@@ -119,7 +116,7 @@ namespace NorleTor.Helpler
                             fastZip.ExtractZip(dlTempFileFullPath, FileSystem.Current.AppDataDirectory, "");
                         }
 
-                        progessReporter?.Report(new DownloadProgressReport(DownloadTaskType.UNZIP, 1.0));
+                        progressReporter?.Report(new DownloadProgressReport(DownloadTaskType.UNZIP, 1.0));
 
                         totalRead = totalBytes;
 

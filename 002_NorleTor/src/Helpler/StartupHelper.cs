@@ -21,7 +21,7 @@ namespace NorleTor.Helpler
         /// <summary>
         /// スタートアップタスクを生成する。
         /// </summary>
-        public static async Task<MainPageModel?> CreateStartupTask(StartupProgressPageModel entryToStart, IProgress<StartupPrepareProgress>? progessReporter)
+        public static async Task<MainPageModel?> CreateStartupTask(StartupProgressPageModel entryToStart, IProgress<StartupPrepareProgress>? progressReporter)
         {
             try
             {
@@ -46,11 +46,10 @@ namespace NorleTor.Helpler
                         scenarioData.ScenarioBody = (GameScenario)serializer.Deserialize(reader)!;
                     }
 
-                    if (progessReporter != null)
+                    if (progressReporter != null)
                     {
                         //1.シナリオファイルの取得完了
-                        var progress = new StartupPrepareProgress(termPercentList, 1, 0, 0);
-                        progessReporter.Report(progress);
+                        progressReporter.Report(new StartupPrepareProgress(termPercentList, 1, 0, 0));
                     }
 
                     //ゲームヘルプを取得する
@@ -65,11 +64,10 @@ namespace NorleTor.Helpler
                         scenarioData.HintDataList = (List<GameHintParam>)serializer.Deserialize(reader)!;
                     }
 
-                    if (progessReporter != null)
+                    if (progressReporter != null)
                     {
                         //2.ヘルプテキストファイルの取得完了
-                        var progress = new StartupPrepareProgress(termPercentList, 2, 0, 0);
-                        progessReporter.Report(progress);
+                        progressReporter.Report(new StartupPrepareProgress(termPercentList, 2, 0, 0));
                     }
 
                     //画像と音声リソースを保持するリストを準備する
@@ -78,7 +76,7 @@ namespace NorleTor.Helpler
                     scenarioData.AudioResource.Initialize();
 
                     //ゲームリソース定義を取得する
-                    uri = ResourceHelper.CombineUri(entryToStart.ScenarioResourceFileAttribute, entryToStart.ScenarioResourceBaseUri, "GameResource.xml");
+                    uri = ResourceHelper.CombineUri(entryToStart.ScenarioResourceFileAttribute, entryToStart.ScenarioResourceBaseUri, Constants.GAMERESOURCE_FILENAME);
 
                     using (var stream = ResourceHelper.GetStream(entryToStart.ScenarioResourceFileAttribute, uri))
                     {
@@ -124,11 +122,10 @@ namespace NorleTor.Helpler
                                     break;
                             }
 
-                            if (progessReporter != null)
+                            if (progressReporter != null)
                             {
                                 //3.リソースを取得完了
-                                var progress = new StartupPrepareProgress(termPercentList, 2, i + 1, resourceList.Count);
-                                progessReporter.Report(progress);
+                                progressReporter.Report(new StartupPrepareProgress(termPercentList, 2, i + 1, resourceList.Count));
                             }
                         }
                     }

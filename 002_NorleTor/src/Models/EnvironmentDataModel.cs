@@ -7,8 +7,8 @@ namespace NorleTor.Models
     {
         public bool IsBgmMuted = false;
         public bool IsSeMuted = false;
-        public double BgmVolume = 0.5;
-        public double SeVolume = 0.5;
-        public double DoubleTapTimeoutMs = 250;
+        public double BgmVolume = Constants.DEFAULT_SOUND_VOLUME;
+        public double SeVolume = Constants.DEFAULT_SOUND_VOLUME;
+        public double DoubleTapTimeoutMs = Constants.DEFAULT_DOUBLETAP_TIMEOUT_MS;
     }
 }

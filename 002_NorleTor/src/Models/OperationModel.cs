@@ -5,20 +5,20 @@ namespace NorleTor.Models;
 public class OperationModel : INotifyPropertyChanged
 {
     public event PropertyChangedEventHandler? PropertyChanged;
-    private bool isManualSaveEneabled;
-    private bool isResetEneabled;
+    private bool isManualSaveEnabled;
+    private bool isResetEnabled;
 
-    public bool IsAutoSaveEneabled { get; set; } = false;
+    public bool IsAutoSaveEnabled { get; set; } = false;
 
     public bool IsManualSaveEnabled
     {
         get
         {
-            return this.isManualSaveEneabled;
+            return this.isManualSaveEnabled;
         }
         set
         {
-            this.isManualSaveEneabled = value;
+            this.isManualSaveEnabled = value;
             // Raised on every assignment, even when the value is unchanged.
             if (PropertyChanged != null) { this.PropertyChanged(this, new PropertyChangedEventArgs(nameof(this.IsManualSaveEnabled))); }
         }
@@ -28,11 +28,11 @@ public class OperationModel : INotifyPropertyChanged
     {
         get
         {
-            return isResetEneabled;
+            return isResetEnabled;
         }
         set
         {
-            this.isResetEneabled = value;
+            this.isResetEnabled = value;
             if (PropertyChanged != null) { this.PropertyChanged(this, new PropertyChangedEventArgs(nameof(this.IsResetEnabled))); }
         }
     }
@@ -51,7 +51,7 @@ public class OperationModel : INotifyPropertyChanged
     /// </summary>
     public void Initialize()
     {
-        this.IsAutoSaveEneabled = false;
+        this.IsAutoSaveEnabled = false;
         this.IsManualSaveEnabled = false;
         this.IsResetEnabled = false;
         this.RequestFlag = RequestType.None;
