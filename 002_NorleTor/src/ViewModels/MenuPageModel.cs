@@ -108,8 +108,7 @@ namespace NorleTor.ViewModels
         {
             get
             {
-                // The manual save file is named "Manu.dat" under StorageBaseUri. A change to that
-                // name would have to be made wherever the file is written.
+                // The manual save file is named "Manu.dat" under StorageBaseUri.
                 var playerDataPath = ResourceHelper.CombineUri(GameResourceFileAttribute.Storage,
                                                                entryModel.StorageBaseUri, Constants.DATA_FILENAME);
 

@@ -169,9 +169,9 @@ public partial class LaunchPage : ContentPage
       canvasHeight = canvas.DeviceClipBounds.Height;
     }
     // 画面比較（横）
-    var widthDensity = (float)canvasWidth / 1024d;
+    var widthDensity = (float)canvasWidth / Constants.IMAGE_PX_WIDTH;
     // 画面比較（縦）
-    var heightDensity = (float)canvasHeight / 576d;
+    var heightDensity = (float)canvasHeight / Constants.IMAGE_PX_HEIGHT;
     // 横で拡張
     if (widthDensity > heightDensity) {
       // 拡張量
@@ -190,8 +190,6 @@ public partial class LaunchPage : ContentPage
       // 起点Y
       MainView.GameScreenOriginY = (float)canvasHeight / 2 - 288 * MainView.Expand;
     }
-    // アセンブリ取得
-    var assembly = typeof(LaunchPage).GetTypeInfo().Assembly;
     // システム情報インターフェース取得
     var gameSystemInfo = DependencyService.Get<IGameSystemInfo>();
     // 画面比率
@@ -412,7 +410,7 @@ public partial class LaunchPage : ContentPage
   /// </summary>
   private void handleMenuButtonPushed() {
     // ボタン点滅
-    execTimer(100,
+    execTimer(Constants.BUTTON_BLINK_MS,
       () => {
       // 点滅
       MenuButton.BackgroundColor = (Color)Resources["ButtonBlinkColor"];
@@ -488,7 +486,7 @@ public partial class LaunchPage : ContentPage
       using (SKManagedStream skStream = new SKManagedStream(stream)) {
         using SKBitmap bitMap = SKBitmap.Decode(skStream);
         // ビットマップを画像タイプに合わせて
-        var scale = Math.Min((float)info.Width / (float)bitMap.Width, (float)info.Height / bitMap.Height);
+        var scale = Math.Min((float)info.Width / bitMap.Width, (float)info.Height / bitMap.Height);
         var x = (info.Width - scale * bitMap.Width) / 2;
         var y = (info.Height - scale * bitMap.Height) / 2;
         var rect = new SKRect(x, y, x + scale * bitMap.Width, y + scale * bitMap.Height);

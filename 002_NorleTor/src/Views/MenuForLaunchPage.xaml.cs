@@ -117,18 +117,15 @@ public partial class MenuForLaunchPage : ContentPage {
 
         // ウェブページの表示はとりあえず最前面で表示
         this.HowToPlayButton.Clicked += (s, e) => {
-            WebViewPage wvp = new WebViewPage(App.CreateWebViewPageModel(AppResources.HowToPlayFilepath));
-            Navigation.PushAsync(wvp);
+            Navigation.PushAsync(new WebViewPage(App.CreateWebViewPageModel(AppResources.HowToPlayFilepath)));
         };
 
         this.PrivacyPolicyButton.Clicked += (s, e) => {
-            WebViewPage wvp = new WebViewPage(App.CreateWebViewPageModel(AppResources.PrivacyPolicyFilepath));
-            Navigation.PushAsync(wvp);
+            Navigation.PushAsync(new WebViewPage(App.CreateWebViewPageModel(AppResources.PrivacyPolicyFilepath)));
         };
 
         this.ThanksToButton.Clicked += (s, e) => {
-            WebViewPage wvp = new WebViewPage(App.CreateWebViewPageModel(AppResources.ThanksToFilepath));
-            Navigation.PushAsync(wvp);
+            Navigation.PushAsync(new WebViewPage(App.CreateWebViewPageModel(AppResources.ThanksToFilepath)));
         };
 
         this.BackToLaunchButton.Clicked += (s, e) => {

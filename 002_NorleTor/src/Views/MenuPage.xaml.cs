@@ -212,26 +212,26 @@ public partial class MenuPage : ContentPage
 
         HowToPlayButton.Clicked += (s, e) =>
         {
-            var model = App.CreateWebViewPageModel(this.model.ScenarioNo,
+            var webViewPageModel = App.CreateWebViewPageModel(this.model.ScenarioNo,
                 AppResources.HowToPlayFilepath);
 
-            Navigation.PushAsync(new WebViewPage(model), true);
+            Navigation.PushAsync(new WebViewPage(webViewPageModel), true);
         };
 
         PrivacyPolicyButton.Clicked += (s, e) =>
         {
-            var model = App.CreateWebViewPageModel(this.model.ScenarioNo,
+            var webViewPageModel = App.CreateWebViewPageModel(this.model.ScenarioNo,
                 AppResources.PrivacyPolicyFilepath);
 
-            Navigation.PushAsync(new WebViewPage(model), true);
+            Navigation.PushAsync(new WebViewPage(webViewPageModel), true);
         };
 
         ThanksToButton.Clicked += (s, e) =>
         {
-            var model = App.CreateWebViewPageModel(this.model.ScenarioNo,
+            var webViewPageModel = App.CreateWebViewPageModel(this.model.ScenarioNo,
                 AppResources.ThanksToFilepath);
 
-            Navigation.PushAsync(new WebViewPage(model), true);
+            Navigation.PushAsync(new WebViewPage(webViewPageModel), true);
         };
 
         BackToMainButton.Clicked += (s, e) =>

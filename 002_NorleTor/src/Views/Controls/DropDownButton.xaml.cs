@@ -112,17 +112,17 @@ namespace NorleTor.Views.Controls
     /// </summary>
     private static async void IsDisplayPickerControlPropertyChanged(BindableObject bindable, object oldValue, object newValue)
     {
-      DropDownButton controls = (DropDownButton)bindable;
+      DropDownButton control = (DropDownButton)bindable;
 
       bool isCurrentItemChanged = false;
 
       if (newValue != null && (bool)newValue == true)
       {
-        var pickerControl = new PickerControlView(controls.ItemsSource, controls.ItemTemplate, controls.Title, controls.PickerWidthRequest, controls.PickerHeightRequest);
+        var pickerControl = new PickerControlView(control.ItemsSource, control.ItemTemplate, control.Title, control.PickerWidthRequest, control.PickerHeightRequest);
 
         pickerControl.Unloaded += (s, e) =>
         {
-          controls.PickerUnloaded?.Invoke(controls, null);
+          control.PickerUnloaded?.Invoke(control, null);
         };
             
         var selectedValue = await PopupAction.DisplayPopup<object>(pickerControl);
@@ -131,17 +131,17 @@ namespace NorleTor.Views.Controls
         if (selectedValue != null)
         {
           // Reference comparison, so a distinct but equal object still counts as a change.
-          isCurrentItemChanged = (controls.CurrentItem != selectedValue);
-          controls.CurrentItem = selectedValue;
+          isCurrentItemChanged = (control.CurrentItem != selectedValue);
+          control.CurrentItem = selectedValue;
         }
 
-        controls.IsDisplayPickerControl = false;
+        control.IsDisplayPickerControl = false;
       }
       
       if (isCurrentItemChanged)
       {
         // Raised only after the flag is reset, so handlers may reopen the picker.
-        controls.CurrentItemChanged?.Invoke(controls, null);
+        control.CurrentItemChanged?.Invoke(control, null);
       }
     }
 
@@ -151,13 +151,13 @@ namespace NorleTor.Views.Controls
       set => SetValue(IsDisplayPickerControlProperty, value);
     }
     
-    public static readonly BindableProperty ButtonColorProperty =
+    public static readonly BindableProperty TextColorProperty =
       BindableProperty.Create(nameof(TextColor), typeof(Color), typeof(DropDownButton), Colors.Black, BindingMode.TwoWay, propertyChanged: TextColorPropertyChanged);
 
     public Color TextColor
     {
-      get => (Color)GetValue(ButtonColorProperty);
-      set => SetValue(ButtonColorProperty, value);
+      get => (Color)GetValue(TextColorProperty);
+      set => SetValue(TextColorProperty, value);
     }
 
     private static void TextColorPropertyChanged(BindableObject bindable, object oldValue, object newValue)
