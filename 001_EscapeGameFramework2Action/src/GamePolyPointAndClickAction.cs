@@ -74,7 +74,7 @@ namespace EscapeGameFrameWork2.Action
             #endregion
             List<Point> reslist = new List<Point>();
             isIn = null;
-            string[] info = polyInfo.Split($"{GamePolyPointAndClickAction.POLY_INFO_DELIMITER}", StringSplitOptions.None);
+            string[] info = polyInfo.Split(GamePolyPointAndClickAction.POLY_INFO_DELIMITER, StringSplitOptions.None);
             if (GamePolyPointAndClickAction.POLY_INFO_ID_IN.Equals(info[0]))
             {
                 isIn = true;
