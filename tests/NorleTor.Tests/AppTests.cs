@@ -69,7 +69,7 @@ namespace NorleTor.Tests
                 model.SetSelectedScenario(no);
                 Assert.Equal(notPreset, model.IsNotPreset);
                 Assert.Equal(downloadable, model.IsDownloadable);
-                Assert.Equal(erasable, model.IsErasable);
+                Assert.Equal(erasable, model.IsErasadble);
                 Assert.Equal(playable, model.IsPlayable);
                 Assert.Equal(downloadable, page.FindByName<Button>("DlAndUzButton").IsVisible);
                 Assert.Equal(erasable, page.FindByName<Button>("DeleteButton").IsEnabled);

@@ -131,7 +131,7 @@ namespace NorleTor.ViewModels
         /// <summary>
         /// 選択されているシナリオの削除ボタンの非表示要否を返すバインドプロパティ
         /// </summary>
-        public bool IsErasable
+        public bool IsErasadble
         {
             get { return (!this.entryDic[this.selectedScenario.No].IsPreset) && (this.isScenarioExist); }
         }
@@ -208,7 +208,7 @@ namespace NorleTor.ViewModels
                 // must be set and its No must be a key.
                 PropertyChanged(this, new PropertyChangedEventArgs(nameof(this.IsNotPreset)));
                 PropertyChanged(this, new PropertyChangedEventArgs(nameof(this.IsDownloadable)));
-                PropertyChanged(this, new PropertyChangedEventArgs(nameof(this.IsErasable)));
+                PropertyChanged(this, new PropertyChangedEventArgs(nameof(this.IsErasadble)));
                 PropertyChanged(this, new PropertyChangedEventArgs(nameof(this.IsPlayable)));
             }
         }
