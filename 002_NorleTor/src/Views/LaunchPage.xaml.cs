@@ -4,7 +4,6 @@ using SkiaSharp;
 using EscapeGameFrameWork2.Util;
 using EscapeGameFrameWork2.CustomControl;
 using Microsoft.Maui.Platform;
-using System.Reflection;
 
 namespace NorleTor.Views;
 
